@@ -6,6 +6,7 @@ using Tasks;
 using Audio;
 using Dialogues;
 using Interactions;
+using Tutorial;
 using VContainer;
 using VContainer.Unity;
 using System;
@@ -35,12 +36,12 @@ namespace DI
         {
             // Factory for a fresh hotbar controller parented under the real canvas, so injected
             // dependencies are filled on each instance.
-            builder.RegisterFactory(c => () =>
+            builder.RegisterFactory<CoffeeHotbarController>(c => () =>
                 c.Instantiate(hotbarControllerPrefab, realCanvas), Lifetime.Scoped);
             
             // Generic factory so prefabs spawned at runtime get their [Inject] fields filled by
             // the container.
-            builder.RegisterFactory(
+            builder.RegisterFactory<GameObject, Transform, GameObject>(
                 c => (GameObject obj, Transform tf) =>
                 {
                     Debug.Log($"TRYING TO INSTANTIATE {obj} {tf}");
@@ -74,6 +75,7 @@ namespace DI
                 components.AddInHierarchy<PlayerCrafting>();
                 
                 components.AddInHierarchy<TaskController>();
+                components.AddInHierarchy<TutorialCtl>();
             });
 
 
@@ -85,6 +87,9 @@ namespace DI
             foreach (var jumpShroom in SceneManager.GetActiveScene().GetRootGameObjects()
                          .Where(it => it.TryGetComponent(out JumpShroom _)))
                 autoInjectGameObjects.Add(jumpShroom);
+            foreach (var area in SceneManager.GetActiveScene().GetRootGameObjects()
+                         .Where(it => it.TryGetComponent(out IArea _)))
+                autoInjectGameObjects.Add(area);
         }
     }
 }

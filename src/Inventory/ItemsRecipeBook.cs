@@ -8,12 +8,6 @@ using System.Security;
 
 namespace Inventory
 {
-	public interface ICoffeeRecipe
-	{
-		public string ResultId { get; }
-		public int Duration { get; }
-	}
-
 	[Serializable]
 	public class CoffeeRecipe : ICoffeeRecipe
 	{

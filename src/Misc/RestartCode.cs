@@ -13,7 +13,7 @@ namespace Misc
         /// </summary>
         public void Update()
         {
-            if (Input.GetKeyDown(KeyCode.RightShift))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.RightShift))
             {
                 Debug.Log(_sequence);
                 if (_sequence == ">6969")
@@ -31,11 +31,11 @@ namespace Misc
 
             if (_sequence.StartsWith(">"))
             {
-                if (Input.GetKeyDown(KeyCode.Alpha6))
+                if (UnityEngine.Input.GetKeyDown(KeyCode.Alpha6))
                 {
                     _sequence += "6";
                 }
-                else if (Input.GetKeyDown(KeyCode.Alpha9))
+                else if (UnityEngine.Input.GetKeyDown(KeyCode.Alpha9))
                 {
                     _sequence += "9";
                 }

@@ -93,9 +93,9 @@ namespace Player
 
         private void Update()
         {
-            // Outside Normal the player is held still. Kinematic bodies are skipped, for example
+            // Outside Walking the player is held still. Kinematic bodies are skipped, for example
             // while JumpShroom moves the player along a spline.
-            if (_game.State != GameState.Normal)
+            if (_game.State != GameState.Walking)
             {
                 animator.SetFloat(Velocity, 0);
                 if (!_rb.isKinematic)
@@ -169,7 +169,7 @@ namespace Player
         
         private void ApplyMovement()
         {
-            if (_game.State != GameState.Normal)
+            if (_game.State != GameState.Walking)
             {
                 return;
             }

@@ -21,7 +21,7 @@ namespace Player
 
         private void LateUpdate()
         {
-            if (game.State != GameState.Normal)
+            if (game.State != GameState.Walking)
             {
                 return;
             }

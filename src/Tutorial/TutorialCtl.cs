@@ -86,9 +86,11 @@ namespace Tutorial
 
         public void BlockDropInSlot(int slotIdx)
         {
+            _inventory.BlockedDropSlots.Add(slotIdx);
         }
         public void UnblockDropInSlot(int slotIdx)
         {
+            _inventory.BlockedDropSlots.Remove(slotIdx);
         }
         
         /// <summary>

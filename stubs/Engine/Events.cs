@@ -1,0 +1,37 @@
+// Stand-in for the engine's UnityEvent: real listeners, added, removed and invoked in order.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase { }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        readonly List<UnityAction> _calls = new();
+        public void AddListener(UnityAction call) => _calls.Add(call);
+        public void RemoveListener(UnityAction call) => _calls.Remove(call);
+        public void RemoveAllListeners() => _calls.Clear();
+        public void Invoke()
+        {
+            foreach (var call in _calls.ToArray()) call();
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        readonly List<UnityAction<T0>> _calls = new();
+        public void AddListener(UnityAction<T0> call) => _calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => _calls.Remove(call);
+        public void RemoveAllListeners() => _calls.Clear();
+        public void Invoke(T0 arg0)
+        {
+            foreach (var call in _calls.ToArray()) call(arg0);
+        }
+    }
+}
