@@ -300,5 +300,6 @@ namespace UnityEngine
         public int value;
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new() { value = v };
+        public override string ToString() => value.ToString();
     }
 }

@@ -80,7 +80,7 @@ namespace TMPro
     {
         [SerializeField] string m_text = "";
         public float fontSize = 36;
-        public TMP_TextInfo textInfo { get; } = new();
+        internal TMP_TextInfo textInfo { get; } = new();
         public event Action<TMP_TextInfo> OnPreRenderText;
 
         /// <summary>Setting the text lays it out and fires OnPreRenderText, as a redraw would.</summary>
