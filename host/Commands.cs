@@ -119,7 +119,8 @@ namespace Host
     {
         public static string Tree()
         {
-            var sb = new StringBuilder($"scene {SceneManager.GetActiveScene().name}\n");
+            var sb = new StringBuilder($"scene {SceneManager.GetActiveScene().name}; screen {Screen.width}x{Screen.height} {Screen.fullScreenMode}; "
+                                       + $"quality {QualitySettings.names[QualitySettings.GetQualityLevel()]}; cursor visible={Cursor.visible} {Cursor.lockState}\n");
             void Walk(Transform t, int depth)
             {
                 sb.Append(new string(' ', depth * 2)).Append(t.name).Append(t.gameObject.activeSelf ? "" : " (inactive)")
