@@ -1,4 +1,5 @@
-// Stand-in for the engine's UnityEvent: real listeners, added, removed and invoked in order.
+// Stand-in for the engine's UnityEvent: real listeners, added, removed and invoked in order; a listener
+// whose object is destroyed is skipped, as the engine does.
 using System;
 using System.Collections.Generic;
 
@@ -7,7 +8,10 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public abstract class UnityEventBase { }
+    public abstract class UnityEventBase
+    {
+        protected static bool Alive(Delegate call) => call.Target is not Object o || o;
+    }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
@@ -18,7 +22,8 @@ namespace UnityEngine.Events
         public void RemoveAllListeners() => _calls.Clear();
         public void Invoke()
         {
-            foreach (var call in _calls.ToArray()) call();
+            foreach (var call in _calls.ToArray())
+                if (Alive(call)) call();
         }
     }
 
@@ -31,7 +36,8 @@ namespace UnityEngine.Events
         public void RemoveAllListeners() => _calls.Clear();
         public void Invoke(T0 arg0)
         {
-            foreach (var call in _calls.ToArray()) call(arg0);
+            foreach (var call in _calls.ToArray())
+                if (Alive(call)) call(arg0);
         }
     }
 }

@@ -32,6 +32,10 @@ namespace MiniTutorial.Steps
             yield return new WaitForSeconds(.5f);
             // Interactables are re-enabled after the short wait, once the tutorial hints are gone.
             TutorialCtl.Instance.ResetAllInteractable();
+            // The tutorial is over, so every slot can be thrown from again.
+            TutorialCtl.Instance.UnblockDropInSlot(0);
+            TutorialCtl.Instance.UnblockDropInSlot(1);
+            TutorialCtl.Instance.UnblockDropInSlot(2);
         }
     }
 }
