@@ -28,7 +28,13 @@ namespace UnityEngine.InputSystem
         {
             _value = value ?? 1f;
             _pressedFrame = StandIn.Engine.FrameCount + 1;
-            performed?.Invoke(new CallbackContext(this));
+            // Each listener runs on its own: one that throws is logged, as the input system does,
+            // and the others still run.
+            foreach (var listener in performed?.GetInvocationList() ?? Array.Empty<Delegate>())
+            {
+                try { ((Action<CallbackContext>)listener)(new CallbackContext(this)); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
 
         /// <summary>Host: the action stays down with the value until released.</summary>
