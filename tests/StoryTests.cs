@@ -235,26 +235,24 @@ namespace Tests
         }
 
         [Fact]
-        public void TutorialDoorOpensToItsTargetAndClosesFromMidSwing()
+        public void TutorialDoorOpensWhenACoffeeIsGivenAndClosesOnATalk()
         {
-            Boot("Game_Rose", false);
-            var door = Get<TutorialDoor>("TutorialDoor");
+            // The scene wires the door to the bus that BigFrog raises.
+            BootWithoutTutorial();
             var inner = Obj("TutorialDoor/Door").transform;
-            inner.localRotation = Quaternion.Euler(0, 30, 0);
-            Do("wait 0.02");
-            door.Open();
+            EventBus.Instance.onCoffeeGiven.Invoke();
             Do("wait 1.1");
             Assert.Equal(90f, inner.localEulerAngles.y, 2);
-            door.Close();
+            EventBus.Instance.onClientTalk.Invoke();
             Do("wait 0.5");
-            door.Open();
+            EventBus.Instance.onCoffeeGiven.Invoke();
             Do("wait 0.3");
             var midway = inner.localEulerAngles.y;
-            door.Close();
+            EventBus.Instance.onClientTalk.Invoke();
             Do("wait 0.2");
             Assert.True(inner.localEulerAngles.y < midway);
             Do("wait 1");
-            Assert.Equal(30f, inner.localEulerAngles.y, 2);
+            Assert.Equal(0f, inner.localEulerAngles.y, 2);
             NoErrors();
         }
 
