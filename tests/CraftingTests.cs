@@ -23,7 +23,7 @@ namespace Tests
             for (var i = 0; i < items.Length; i++) Inventory.SetItem(items[i] ?? "null", i);
         }
 
-        static Material[] Layers(string coffee) => Get<Renderer>(coffee + "/Liquid").sharedMaterials;
+        static Material[] Layers(string coffee) => Get<Renderer>(coffee + "/Liquid").materials;
 
         static void AddCoffeeRecipe(string result, string baseItem, params string[] additional) =>
             GameAssetHolder.Recipes.coffeeRecipes.Add(new CoffeeRecipe

@@ -41,7 +41,5 @@ namespace UnityEngine
             _endsAt = Time.time + (resource is AudioClip clip ? clip.length : 0f);
             playCount++;
         }
-
-        public void Stop() => _endsAt = float.MinValue;
     }
 }

@@ -19,7 +19,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> _calls = new();
         public void AddListener(UnityAction call) => _calls.Add(call);
         public void RemoveListener(UnityAction call) => _calls.Remove(call);
-        public void RemoveAllListeners() => _calls.Clear();
         public void Invoke()
         {
             foreach (var call in _calls.ToArray())
@@ -33,7 +32,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> _calls = new();
         public void AddListener(UnityAction<T0> call) => _calls.Add(call);
         public void RemoveListener(UnityAction<T0> call) => _calls.Remove(call);
-        public void RemoveAllListeners() => _calls.Clear();
         public void Invoke(T0 arg0)
         {
             foreach (var call in _calls.ToArray())

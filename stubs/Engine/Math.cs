@@ -31,9 +31,7 @@ namespace UnityEngine
         public static Vector3 up => new(0, 1, 0);
         public static Vector3 down => new(0, -1, 0);
         public static Vector3 forward => new(0, 0, 1);
-        public static Vector3 back => new(0, 0, -1);
         public static Vector3 right => new(1, 0, 0);
-        public static Vector3 left => new(-1, 0, 0);
         public float sqrMagnitude => x * x + y * y + z * z;
         public float magnitude => MathF.Sqrt(sqrMagnitude);
         public Vector3 normalized
@@ -63,7 +61,6 @@ namespace UnityEngine
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) =>
             new(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
         public static Vector3 MoveTowards(Vector3 from, Vector3 to, float maxDelta)
@@ -221,18 +218,14 @@ namespace UnityEngine
         public static float Abs(float a) => MathF.Abs(a);
         public static float Pow(float f, float p) => MathF.Pow(f, p);
         public static float Sqrt(float f) => MathF.Sqrt(f);
-        public static float Sin(float f) => MathF.Sin(f);
-        public static float Cos(float f) => MathF.Cos(f);
         public static float Log10(float f) => MathF.Log10(f);
         /// <summary>The engine's rule: zero counts as positive.</summary>
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
         /// <summary>Halves round to the even neighbour.</summary>
         public static int RoundToInt(float f) => (int)MathF.Round(f, MidpointRounding.ToEven);
-        public static int FloorToInt(float f) => (int)MathF.Floor(f);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
     }
 
@@ -243,10 +236,8 @@ namespace UnityEngine
         public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white => new(1, 1, 1);
         public static Color black => new(0, 0, 0);
-        public static Color clear => new(0, 0, 0, 0);
         public static Color blue => new(0, 0, 1);
         public static Color green => new(0, 1, 0);
-        public static Color red => new(1, 0, 0);
         public static Color LerpUnclamped(Color x, Color y, float t) =>
             new(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
@@ -273,7 +264,6 @@ namespace UnityEngine
                 }
             }
         }
-        public static Vector3 insideUnitSphere => onUnitSphere * value;
     }
 
     public struct Ray

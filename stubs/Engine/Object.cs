@@ -19,8 +19,6 @@ namespace UnityEngine
 
         public virtual string name { get => _name; set => _name = value; }
 
-        public int GetInstanceID() => id;
-
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
         public static bool operator ==(Object a, Object b) => IsNull(a) ? IsNull(b) : !IsNull(b) && ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
@@ -207,7 +205,5 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(routine);
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -94,11 +94,8 @@ namespace UnityEngine
         }
 
         public Material[] materials => m_Materials.ToArray();
-        public Material[] sharedMaterials => m_Materials.ToArray();
         public void SetMaterials(List<Material> materials) => m_Materials = new List<Material>(materials);
-        public void GetMaterials(List<Material> into) { into.Clear(); into.AddRange(m_Materials); }
         public void SetPropertyBlock(MaterialPropertyBlock block) => _block = block;
-        public bool HasPropertyBlock() => _block != null;
     }
 
     public class MeshRenderer : Renderer { }
@@ -122,7 +119,6 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public int playCount { get; private set; }
         public void Play() { isPlaying = true; playCount++; }
-        public void Stop() => isPlaying = false;
     }
 
     /// <summary>Keeps its parameters and the state last played.</summary>
@@ -142,9 +138,7 @@ namespace UnityEngine
         }
 
         public void SetFloat(int id, float value) => _parameters[id] = value;
-        public float GetFloat(int id) => _parameters.TryGetValue(id, out var v) ? (float)v : 0f;
         public void SetBool(int id, bool value) => _parameters[id] = value;
-        public bool GetBool(int id) => _parameters.TryGetValue(id, out var v) && (bool)v;
         public void SetTrigger(int id) => _triggers.Add(id);
         public void ResetTrigger(int id) => _triggers.Remove(id);
         /// <summary>Whether the trigger is set and not reset since.</summary>

@@ -26,8 +26,6 @@ namespace StandIn
             return Cache[key] = m;
         }
 
-        public static bool Has(Behaviour b, string name, int argCount = 0) => Find(b.GetType(), name, argCount) != null;
-
         public static void Send(Behaviour b, string name, params object[] args)
         {
             var m = Find(b.GetType(), name, args.Length);
@@ -68,11 +66,6 @@ namespace StandIn
             All.Remove(c);
         }
 
-        public static void StopAll(MonoBehaviour owner)
-        {
-            foreach (var c in All.Where(c => c.owner == owner).ToList()) Stop(c);
-        }
-
         public static void StopInactive()
         {
             foreach (var c in All.Where(c => !c.owner || !c.owner.gameObject.activeInHierarchy).ToList()) Stop(c);
@@ -110,13 +103,6 @@ namespace UnityEngine
         readonly Func<bool> _predicate;
         public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
         public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => _predicate();
     }
 
     /// <summary>A running routine: a yielded enumerator runs nested, to its end, before its parent goes on.</summary>
@@ -187,9 +173,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime => StandIn.Engine.FrameTime;
-        public static float fixedDeltaTime => StandIn.Engine.FrameTime;
-        public static float unscaledDeltaTime => StandIn.Engine.FrameTime;
-        public static int frameCount => (int)StandIn.Engine.FrameCount;
     }
 
     public static class Debug
@@ -203,7 +186,6 @@ namespace UnityEngine
 
         public static void Log(object message) => StandIn.Engine.Print(Text(message));
         public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => StandIn.Engine.Print("Warning: " + Text(message));
         public static void LogError(object message) => StandIn.Engine.Print("Error: " + Text(message));
         public static void LogException(Exception exception) =>
             StandIn.Engine.Print($"{exception.GetType().Name}: {exception.Message.Split('\n')[0]}\n{exception.StackTrace}", exception);
@@ -224,7 +206,6 @@ namespace UnityEngine.SceneManagement
         readonly Data _data;
         internal Scene(Data data) { _data = data; }
         public string name => _data?.name;
-        public bool IsValid() => _data != null;
         public GameObject[] GetRootGameObjects() => _data == null ? Array.Empty<GameObject>() : StandIn.Engine.Roots(_data);
     }
 

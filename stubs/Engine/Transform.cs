@@ -105,7 +105,6 @@ namespace UnityEngine
             return false;
         }
 
-        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
     }
 
     public class RectTransform : Transform

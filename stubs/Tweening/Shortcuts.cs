@@ -101,7 +101,7 @@ namespace DG.Tweening
         {
             var start = Vector3.zero;
             return new Tweener(t, duration, () => start = t.localScale,
-                p => t.localScale = start + punch * (Mathf.Sin(p * vibrato * Mathf.PI) * (1 - p)), true);
+                p => t.localScale = start + punch * (MathF.Sin(p * vibrato * Mathf.PI) * (1 - p)), true);
         }
 
         /// <summary>Kills the tweens whose target this is; returns how many.</summary>

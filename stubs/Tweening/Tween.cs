@@ -35,9 +35,6 @@ namespace DG.Tweening
 
         internal virtual bool TargetDestroyed => target is Object o && !o;
 
-        public bool IsActive() => !killed;
-        public bool IsComplete() => completed;
-
         /// <summary>Advances a tween that no sequence owns.</summary>
         internal void Advance(float dt)
         {
