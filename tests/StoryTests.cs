@@ -214,6 +214,7 @@ namespace Tests
             Assert.Equal(8, Step);
             Assert.Equal("Frog1SuperHappy", Said);
             Assert.True(Get<Mixer>("Mixer").enabled && Get<DialoguePlayerInteractable>("Villager").enabled);
+            Assert.Empty(Inventory.BlockedDropSlots);
             NoErrors();
         }
 
