@@ -143,7 +143,7 @@ namespace StandIn
 
         internal static void ComponentAdded(Component c)
         {
-            if (c is Behaviour b && Live(c.gameObject)) Wake(b);
+            if (c is Behaviour b) Wake(b);
         }
 
         internal static List<Behaviour> ActiveBehaviours(GameObject go) =>
@@ -153,7 +153,7 @@ namespace StandIn
         {
             foreach (var b in before.Where(b => !b.isActiveAndEnabled)) Sleep(b);
             if (!go.activeInHierarchy) Coroutines.StopInactive();
-            foreach (var b in go.GetComponentsInChildren<Behaviour>()) Wake(b);
+            WakeTree(go);
         }
 
         internal static void EnabledChanged(Behaviour b)

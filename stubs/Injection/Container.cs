@@ -18,8 +18,6 @@ namespace VContainer
 
     public interface IObjectResolver
     {
-        object Resolve(Type type);
-        void Inject(object instance);
         T Instantiate<T>(T prefab, Transform parent) where T : Object;
     }
 
@@ -40,7 +38,7 @@ namespace VContainer
         public void AddInHierarchy<T>() where T : Component
         {
             var found = StandIn.Engine.SceneObjects().SelectMany(o => o.GetComponents<T>()).FirstOrDefault()
-                        ?? throw new VContainerException(typeof(T), $"Component {typeof(T)} is not in this scene");
+                        ?? throw new VContainerException($"Component {typeof(T)} is not in this scene");
             _container.Add(typeof(T), found);
             _container.ToInject.Add(found);
         }
@@ -48,8 +46,7 @@ namespace VContainer
 
     public sealed class VContainerException : Exception
     {
-        public readonly Type InvalidType;
-        public VContainerException(Type invalidType, string message) : base(message) { InvalidType = invalidType; }
+        public VContainerException(string message) : base(message) { }
     }
 
     internal sealed class Container : IContainerBuilder, IObjectResolver
@@ -68,7 +65,7 @@ namespace VContainer
         public object Resolve(Type type) =>
             type == typeof(IObjectResolver) ? this
             : _instances.TryGetValue(type, out var v) ? v
-            : throw new VContainerException(type, $"No such registration of type: {type}");
+            : throw new VContainerException($"No such registration of type: {type}");
 
         /// <summary>Fills the [Inject] fields, private, readonly and those of base classes.</summary>
         public void Inject(object instance)

@@ -22,7 +22,6 @@ namespace DG.Tweening
         internal int loops = 1;
         internal Ease ease = Ease.OutQuad;
         internal TweenCallback onComplete, onKill;
-        internal Sequence owner;
         internal bool killed, completed, started;
         float _elapsed;
 
@@ -143,7 +142,6 @@ namespace DG.Tweening
         public Sequence Append(Tween t)
         {
             DOTween.Running.Remove(t);
-            t.owner = this;
             _items.Add((_duration, t));
             _duration += t.delay + t.Duration;
             return this;
