@@ -188,8 +188,8 @@ namespace Tests
         {
             BootWithoutTutorial();
             AddCoffeeRecipe("latte", "#coffee", "null", "sugar");
-            AddCoffeeRecipe("cappuccino", "sugar", "milk");
-            AddCoffeeRecipe("raf", "sugar", "milk", "ice");
+            AddCoffeeRecipe("cappuccino", "sugar", "milk", "");
+            AddCoffeeRecipe("raf", "sugar", "cream, milk", "ice");
             // A recipe's "null" slot must be empty: this is no latte but a free-form coffee.
             Hold("coffee_beans", "sugar", "milk");
             Do("enter HotSpringArea\nwait 1.1");

@@ -194,15 +194,16 @@ namespace Tests
             Assert.Equal("coffee_beans", held[0]);
             Do("enter Cow\npress Interact\nleave Cow\nwait 2");
             Assert.Equal(3, Step);
-            Do("enter Mixer\npress Interact\nwait 6\npress Continue\nwait 3");
+            Do("enter Mixer\npress Interact\nwait 5\npress Continue\nwait 2.3");
             Assert.Equal(new[] { "ground_coffee", "cream", "null" }, held);
             Assert.Equal(4, Step);
             Assert.Equal(new[] { 0, 2 }, Inventory.BlockedDropSlots.OrderBy(i => i));
-            Do("press Throw\nwait 1");
+            Do("press Throw");
             Assert.Equal(4, Step);
             Do("scroll -1\npress Throw\nwait 6");
             Assert.Equal(new[] { "ground_coffee", "null", "null" }, held);
             Assert.Equal(5, Step);
+            Assert.Equal("Так, заново взять молоко", Thoughts);
             Do("enter Cow\npress Interact\nleave Cow\nwait 2");
             Assert.Equal(6, Step);
             Do("enter HotSprings\npress Interact\nwait 5.8\npress Continue\nwait 2");

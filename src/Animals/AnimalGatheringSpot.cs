@@ -52,7 +52,7 @@ namespace Animals
 
         /// <summary>
         /// Each pass either stands for standingTime or walks to a random nearby point, then
-        /// recurses.
+        /// starts the next pass as a new coroutine and ends, so passes do not nest.
         /// </summary>
         private IEnumerator MakeDecision()
         {
@@ -63,7 +63,7 @@ namespace Animals
             if (Random.Range(0f, 1f) < chanceToStand)
             {
                 yield return new WaitForSeconds(standingTime);
-                yield return MakeDecision();
+                StartCoroutine(MakeDecision());
             }
             else
             {
@@ -84,7 +84,7 @@ namespace Animals
                 // A cooldown interrupts a walk so the next decision waits for it to end.
                 yield return new WaitUntil(() =>
                     _nma.remainingDistance <= _nma.stoppingDistance || _cooldown);
-                yield return MakeDecision();
+                StartCoroutine(MakeDecision());
             }
         }
 

@@ -60,9 +60,9 @@ namespace Attributes
                     movement.maxFallingSpeed *= mod.amount;
                     break;
                 case AttributeType.Size:
-                    // A new size tween replaces a running one; scaling starts from the current,
-                    // possibly mid-tween, scale.
-                    _scaleTween?.Kill();
+                    // A new size tween replaces a running one, which is completed first so scaling
+                    // starts from the scale it was heading to.
+                    _scaleTween?.Kill(true);
                     _scaleTween =
                         movement.transform.DOScale(movement.transform.localScale * mod.amount, 1.5f)
                             .Play();
@@ -100,7 +100,7 @@ namespace Attributes
                     movement.maxFallingSpeed /= mod.amount;
                     break;
                 case AttributeType.Size:
-                    _scaleTween?.Kill();
+                    _scaleTween?.Kill(true);
                     _scaleTween =
                         movement.transform.DOScale(movement.transform.localScale / mod.amount, 1.5f)
                             .Play();

@@ -59,11 +59,16 @@ namespace Inventory
         }
 
         /// <summary>
-        /// Only the input handler is removed; the onCoffeeTaken listener stays registered.
+        /// Only the input handler is removed here; the onCoffeeTaken listener is removed at destroy.
         /// </summary>
         private void OnDisable()
         {
             _input.Throw.performed -= PerformThrow;
+        }
+
+        private void OnDestroy()
+        {
+            _inventory.onCoffeeTaken.RemoveListener(Close);
         }
 
         private static readonly int BaseColor = Shader.PropertyToID("_BaseColor");

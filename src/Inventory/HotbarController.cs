@@ -221,7 +221,8 @@ namespace Inventory
 						.Play();
 				}
 
-				if (item.id == "glitch")
+				// The animator runs on while the item stays, so it starts only when the item changes.
+				if (item.id == "glitch" && oldItem != item)
 					StartCoroutine(GlitchSpriteAnimator(idx, slot.GetChild(0).GetComponent<Image>(), 0));
 				// This runs right after the glitch coroutine's first step has set its frame. It
 				// overwrites that frame with the item texture until the next frame switch.

@@ -54,6 +54,9 @@ namespace Inventory
 				// Throws if additionalItems is empty.
 				case 1: additionalItems[0] = item; break;
 				case 2:
+					// An empty slot 1 is kept so the item lands at index 1.
+					if (additionalItems.Count == 0)
+						additionalItems.Add("");
 					if (additionalItems.Count < 2)
 						additionalItems.Add(item);
 					else

@@ -84,10 +84,10 @@ namespace Inventory
 		int _brewProgress;
 		private void HotSpringsPrepare()
 		{
-			// Recipes with more additional items are tried first, so a specific recipe wins over a
-			// less specific one.
+			// Recipes with more additional items (empty entries not counted) are tried first, so a
+			// specific recipe wins over a less specific one.
 			ICoffeeRecipe recipe = _recipes.coffeeRecipes
-				.OrderByDescending(it => it.additionalItems.Count)
+				.OrderByDescending(it => it.additionalItems.Count(item => !string.IsNullOrEmpty(item)))
 				.FirstOrDefault(it =>
 				{
 					// An empty slot is written as "null", so a recipe that asks for "null"
@@ -117,6 +117,9 @@ namespace Inventory
 			// An empty requirement matches anything.
 			if (string.IsNullOrEmpty(need) || (has == "null" && need == "null"))
 				return true;
+			// Variants are listed with commas; any one of them matches.
+			if (need.Contains(','))
+				return need.Split(',').Any(variant => IngredientMatches(has, variant.Trim()));
 			if (need.StartsWith("#"))
 				return has.ToLower().Contains(need[1..].ToLower());
 			return string.Equals(has, need, System.StringComparison.CurrentCultureIgnoreCase);

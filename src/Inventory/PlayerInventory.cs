@@ -84,15 +84,14 @@ namespace Inventory
         {
             // Replacing a held coffee first signals the old one as taken, so listeners see take
             // then add.
-            if (_heldCoffee != "null")
+            if (_heldCoffee != "null" && id != "null")
             {
                 onCoffeeTaken.Invoke();
             }
 
             _heldCoffee = id;
 
-            // Clearing the coffee raises onCoffeeTaken again after the check above, so listeners
-            // may get it twice for one removal.
+            // Clearing the coffee raises onCoffeeTaken once, here.
             if (id == "null")
             {
                 onCoffeeTaken.Invoke();

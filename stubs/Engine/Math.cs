@@ -217,7 +217,6 @@ namespace UnityEngine
         public static int Max(int a, int b) => a > b ? a : b;
         public static float Abs(float a) => MathF.Abs(a);
         public static float Pow(float f, float p) => MathF.Pow(f, p);
-        public static float Sqrt(float f) => MathF.Sqrt(f);
         public static float Log10(float f) => MathF.Log10(f);
         /// <summary>The engine's rule: zero counts as positive.</summary>
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
@@ -238,8 +237,6 @@ namespace UnityEngine
         public static Color black => new(0, 0, 0);
         public static Color blue => new(0, 0, 1);
         public static Color green => new(0, 1, 0);
-        public static Color LerpUnclamped(Color x, Color y, float t) =>
-            new(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
@@ -282,7 +279,6 @@ namespace UnityEngine
         public Vector3 max => center + extents;
         public Vector3 ClosestPoint(Vector3 p) => new(
             Mathf.Clamp(p.x, min.x, max.x), Mathf.Clamp(p.y, min.y, max.y), Mathf.Clamp(p.z, min.z, max.z));
-        public bool Contains(Vector3 p) => ClosestPoint(p) == p;
     }
 
     public struct LayerMask

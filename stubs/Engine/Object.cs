@@ -27,14 +27,9 @@ namespace UnityEngine
         public override int GetHashCode() => id;
         public override string ToString() => destroyed ? "null" : $"{name} ({GetType().FullName})";
 
-        public static T Instantiate<T>(T original) where T : Object => Copier.Instantiate(original, null, null, null, false);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Copier.Instantiate(original, parent, null, null, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            Copier.Instantiate(original, parent, null, null, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             Copier.Instantiate(original, null, position, rotation, true);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            Copier.Instantiate(original, parent, position, rotation, true);
 
         /// <summary>Takes effect at the end of the frame.</summary>
         public static void Destroy(Object obj) => Engine.Destroy(obj);
@@ -71,8 +66,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -84,8 +77,6 @@ namespace UnityEngine
             foreach (var t in components.Where(t => t != typeof(RectTransform) && t != typeof(Transform)))
                 AddComponent(t);
         }
-
-        public Scene scene => new(sceneData);
 
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => !destroyed && _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
@@ -154,8 +145,6 @@ namespace UnityEngine
         public static GameObject Find(string name) =>
             Engine.SceneObjects().FirstOrDefault(o => o.name == name && o.activeInHierarchy);
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null);
-
         public void SendMessage(string methodName, object value)
         {
             foreach (var b in components.OfType<Behaviour>().ToList())
@@ -172,14 +161,10 @@ namespace UnityEngine
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type t) => gameObject.GetComponent(t);
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public bool TryGetComponent<T>(out T c) => gameObject.TryGetComponent(out c);
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
         public bool CompareTag(string t) => gameObject.CompareTag(t);
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
     }
 
     public class Behaviour : Component

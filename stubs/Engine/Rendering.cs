@@ -8,7 +8,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public class Texture : Object { }
-    public class Texture2D : Texture { }
     public class Sprite : Object { }
     public class Shader : Object
     {

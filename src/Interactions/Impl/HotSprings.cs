@@ -108,8 +108,10 @@ namespace Interactions.Impl
             _oldPlayerRot = player.rotation;
 
             // The player's box collider stays off for the whole soak so it cannot hit the spring's
-            // geometry mid-jump; JumpOut turns it back on.
+            // geometry mid-jump, and the body is kinematic so gravity does not pull it off the arc
+            // or the seat; JumpOut turns both back.
             player.GetComponentInChildren<BoxCollider>().enabled = false;
+            player.GetComponent<Rigidbody>().isKinematic = true;
 
             var beginPos = player.position;
             var endPos = sitPosition.position;
@@ -241,6 +243,7 @@ namespace Interactions.Impl
             playerAnimator.SetBool(OnGround, true);
 
             player.GetComponentInChildren<BoxCollider>().enabled = true;
+            player.GetComponent<Rigidbody>().isKinematic = false;
 
             // The stop event fires before the state returns to Walking.
             _eventBus.onPlayerStopHotSprings.Invoke();

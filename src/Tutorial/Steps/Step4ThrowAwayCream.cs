@@ -10,6 +10,8 @@ namespace Tutorial.Steps
 {
     public class Step4ThrowAwayCream: SingleTutorialStep
     {
+        private bool _thrown;
+
         public override IEnumerator Begin()
         {
             EventBus.Instance.onPlayerThrowItem.AddListener(HandleThrow);
@@ -20,7 +22,9 @@ namespace Tutorial.Steps
             
             TutorialCtl.Instance.ShowThoughts("Ой, молоко случайно взбилось. Придется выбросить его");
             yield return new WaitForSeconds(4f);
-            TutorialCtl.Instance.ShowThoughts("Надо выбрать сливки на колесико мышки и выплюнуть на Q");
+            // A throw during the wait has already moved on to the next step and its thoughts.
+            if (!_thrown)
+                TutorialCtl.Instance.ShowThoughts("Надо выбрать сливки на колесико мышки и выплюнуть на Q");
         }
         
         /// <summary>
@@ -28,6 +32,7 @@ namespace Tutorial.Steps
         /// </summary>
         private void HandleThrow(SingleItemData it)
         {
+            _thrown = true;
             TutorialCtl.Instance.StartCoroutine(TutorialCtl.Instance.NextStep());
         }
 
