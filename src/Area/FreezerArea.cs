@@ -28,15 +28,15 @@ namespace Area
             // Restarts the ticker so re-entering never runs two tick loops.
             if (_ticker != null)
                 StopCoroutine(_ticker);
-            _ticker = StartCoroutine(HotSpringsTick());
+            _ticker = StartCoroutine(RefrigerateTick());
         }
 
-        private IEnumerator HotSpringsTick()
+        private IEnumerator RefrigerateTick()
         {
             yield return new WaitForSeconds(1);
             _events.onPlayerRefrigerateTick.Invoke();
             // Recurses as a nested coroutine, so the loop runs until stopped on exit.
-            yield return HotSpringsTick();
+            yield return RefrigerateTick();
         }
 
         private void OnTriggerExit(Collider other)

@@ -27,15 +27,15 @@ namespace Area
             // Only one tick loop may run; a running one is stopped first.
             if (_ticker != null)
                 StopCoroutine(_ticker);
-            _ticker = StartCoroutine(HotSpringsTick());
+            _ticker = StartCoroutine(MixerTick());
         }
 
-        private IEnumerator HotSpringsTick()
+        private IEnumerator MixerTick()
         {
             yield return new WaitForSeconds(1);
             _events.onPlayerMixerTick.Invoke();
             // Recursive yield continues the loop until exit stops the coroutine.
-            yield return HotSpringsTick();
+            yield return MixerTick();
         }
 
         private void OnTriggerExit(Collider other)

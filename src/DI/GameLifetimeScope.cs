@@ -81,9 +81,9 @@ namespace DI
 
             // Only root objects are scanned; an interactable nested under another object is not
             // auto-injected here.
-            foreach (var actionComponent in SceneManager.GetActiveScene().GetRootGameObjects()
+            foreach (var interactable in SceneManager.GetActiveScene().GetRootGameObjects()
                          .Where(it => it.TryGetComponent(out IPlayerInteractable _)))
-                autoInjectGameObjects.Add(actionComponent);
+                autoInjectGameObjects.Add(interactable);
             foreach (var jumpShroom in SceneManager.GetActiveScene().GetRootGameObjects()
                          .Where(it => it.TryGetComponent(out JumpShroom _)))
                 autoInjectGameObjects.Add(jumpShroom);

@@ -17,7 +17,7 @@ namespace Extra
                 null,
                 "frogguccino"
             );
-            var other = new[]
+            var phrases = new[]
             {
                 "фрогучино", "жабка с большим ротиком", "вы разблокировали пасхалку!",
                 "также поиграйте в Urbanaria", "также поиграйте в Disem-bear",
@@ -27,7 +27,7 @@ namespace Extra
 
             EasterEggUtil.SetWindowText(
                 window,
-                "frogguccino - " + other[Random.Range(0, other.Length)]
+                "frogguccino - " + phrases[Random.Range(0, phrases.Length)]
             );
         }
 

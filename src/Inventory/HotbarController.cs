@@ -236,7 +236,7 @@ namespace Inventory
 			if (oldItem != null)
 			{
 				var sprites = new Sprite[] { _misc.sprites.baseEmpty, _misc.sprites.liquidEmpty, _misc.sprites.extraEmpty };
-				var textes = new string[] { "Основа (пусто)", "Доп. (пусто)", "Доп. (пусто)" };
+				var texts = new string[] { "Основа (пусто)", "Доп. (пусто)", "Доп. (пусто)" };
 
 				slot.DOKill();
 				slot.DOShakeAnchorPos(0.25f, 30, 8)
@@ -244,16 +244,16 @@ namespace Inventory
 					.Play();
 
 				slot.GetChild(0).GetComponent<Image>().sprite = sprites[idx];
-				slot.GetChild(1).GetComponent<TMP_Text>().text = textes[idx];
+				slot.GetChild(1).GetComponent<TMP_Text>().text = texts[idx];
 				return;
 			}
 
 			{
 				var sprites = new Sprite[] { _misc.sprites.baseEmpty, _misc.sprites.liquidEmpty, _misc.sprites.extraEmpty };
-				var textes = new string[] { "Основа (пусто)", "Доп. (пусто)", "Доп. (пусто)" };
+				var texts = new string[] { "Основа (пусто)", "Доп. (пусто)", "Доп. (пусто)" };
 
 				slot.GetChild(0).GetComponent<Image>().sprite = sprites[idx];
-				slot.GetChild(1).GetComponent<TMP_Text>().text = textes[idx];
+				slot.GetChild(1).GetComponent<TMP_Text>().text = texts[idx];
 			}
 		}
 	}

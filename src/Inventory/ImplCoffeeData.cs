@@ -48,10 +48,9 @@ namespace Inventory
         public GameObject CraftNewPrefab(Transform origin)
         {
             var obj = UnityEngine.Object.Instantiate(GameAssetHolder.Assets.prefabs.placedThreeLayerCoffee, origin);
-            var choice = obj.transform.GetChild(2);
             // Sorted by ascending buoyancy, so the least buoyant item comes first.
             var items = _items.OrderBy(it => it.asIngredient.buoyancy).ToList();
-            var renderer = choice.GetComponent<Renderer>();
+            var renderer = obj.transform.GetChild(2).GetComponent<Renderer>();
             var mats = new Material[3];
 
 
@@ -80,46 +79,46 @@ namespace Inventory
             {
                 case CoffeeLayerType.Basic:
                     // Basic layers use a single colour for both base and shade, so they are flat.
-                    var m = new Material(idx == 2
+                    var basic = new Material(idx == 2
                         ? GameAssetHolder.Assets.materials.baseCoffeeBack
                         : GameAssetHolder.Assets.materials.baseCoffeeFront);
-                    m.SetColor(BasicBaseColor, it.asIngredient.layerColor);
-                    m.SetColor(BasicStShadeColor, it.asIngredient.layerColor);
-                    materials[idx] = m;
+                    basic.SetColor(BasicBaseColor, it.asIngredient.layerColor);
+                    basic.SetColor(BasicStShadeColor, it.asIngredient.layerColor);
+                    materials[idx] = basic;
                     break;
                 case CoffeeLayerType.Bubbly:
-                    var m0 = new Material(idx == 2
+                    var bubbly = new Material(idx == 2
                         ? GameAssetHolder.Assets.materials.bubblyCoffeeBack
                         : GameAssetHolder.Assets.materials.bubblyCoffeeFront);
-                    m0.SetColor(MainColor, it.asIngredient.layerColor);
-                    m0.SetColor(ShadowColor, it.asIngredient.layerColor);
-                    m0.SetFloat(ScrollSpeed, it.asIngredient.detailSpeed);
-                    m0.SetColor(BubbleColor, it.asIngredient.detailColor);
-                    m0.SetFloat(BubbleScale, it.asIngredient.detailScale);
-                    materials[idx] = m0;
+                    bubbly.SetColor(MainColor, it.asIngredient.layerColor);
+                    bubbly.SetColor(ShadowColor, it.asIngredient.layerColor);
+                    bubbly.SetFloat(ScrollSpeed, it.asIngredient.detailSpeed);
+                    bubbly.SetColor(BubbleColor, it.asIngredient.detailColor);
+                    bubbly.SetFloat(BubbleScale, it.asIngredient.detailScale);
+                    materials[idx] = bubbly;
                     break;
                 case CoffeeLayerType.Chunky:
-                    var m1 = new Material(idx == 2
+                    var chunky = new Material(idx == 2
                         ? GameAssetHolder.Assets.materials.chunkyCoffeeBack
                         : GameAssetHolder.Assets.materials.chunkyCoffeeFront);
-                    m1.SetColor(MainColor, it.asIngredient.layerColor);
-                    m1.SetColor(ShadowColor, it.asIngredient.layerColor);
-                    m1.SetFloat(ScrollSpeed, it.asIngredient.detailSpeed);
-                    m1.SetColor(ChunkColor, it.asIngredient.detailColor);
-                    m1.SetFloat(ChunkScale, it.asIngredient.detailScale);
-                    materials[idx] = m1;
+                    chunky.SetColor(MainColor, it.asIngredient.layerColor);
+                    chunky.SetColor(ShadowColor, it.asIngredient.layerColor);
+                    chunky.SetFloat(ScrollSpeed, it.asIngredient.detailSpeed);
+                    chunky.SetColor(ChunkColor, it.asIngredient.detailColor);
+                    chunky.SetFloat(ChunkScale, it.asIngredient.detailScale);
+                    materials[idx] = chunky;
                     break;
                 case CoffeeLayerType.Cloudy:
-                    var m2 = new Material(idx == 2
+                    var cloudy = new Material(idx == 2
                         ? GameAssetHolder.Assets.materials.cloudyCoffeeBack
                         : GameAssetHolder.Assets.materials.cloudyCoffeeFront);
 
-                    m2.SetColor(MainColor, it.asIngredient.layerColor);
-                    m2.SetColor(ShadowColor, it.asIngredient.layerColor);
-                    m2.SetFloat(ScrollSpeed, it.asIngredient.detailSpeed);
-                    m2.SetColor(CloudColor, it.asIngredient.detailColor);
-                    m2.SetFloat(CloudScale, it.asIngredient.detailScale);
-                    materials[idx] = m2;
+                    cloudy.SetColor(MainColor, it.asIngredient.layerColor);
+                    cloudy.SetColor(ShadowColor, it.asIngredient.layerColor);
+                    cloudy.SetFloat(ScrollSpeed, it.asIngredient.detailSpeed);
+                    cloudy.SetColor(CloudColor, it.asIngredient.detailColor);
+                    cloudy.SetFloat(CloudScale, it.asIngredient.detailScale);
+                    materials[idx] = cloudy;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();

@@ -93,11 +93,11 @@ namespace Inventory
 					// An empty slot is written as "null", so a recipe that asks for "null"
 					// requires that slot to be empty.
 					var baseMatches = IngredientMatches(_inventory.GetItem(0)?.id ?? "null", it.baseItem);
-					var inA = new string[] { _inventory.GetItem(1)?.id ?? "null", _inventory.GetItem(2)?.id ?? "null" };
+					var held = new string[] { _inventory.GetItem(1)?.id ?? "null", _inventory.GetItem(2)?.id ?? "null" };
 					var want = new string[] { it.additionalItems.Count > 0 ? it.additionalItems[0] : "", it.additionalItems.Count > 1 ? it.additionalItems[1] : "" };
 					// The two additional slots may be filled in either order.
-					var additionalMatches = (IngredientMatches(inA[0], want[0]) && IngredientMatches(inA[1], want[1])) ||
-											(IngredientMatches(inA[1], want[0]) && IngredientMatches(inA[0], want[1]));
+					var additionalMatches = (IngredientMatches(held[0], want[0]) && IngredientMatches(held[1], want[1])) ||
+											(IngredientMatches(held[1], want[0]) && IngredientMatches(held[0], want[1]));
 					return baseMatches && additionalMatches;
 				});
 

@@ -58,9 +58,9 @@ namespace Tasks
             }
         }
 
-        public void BeginTask(BigFrog needed)
+        public void BeginTask(BigFrog taskGiver)
         {
-            _currentTaskGiver = needed;
+            _currentTaskGiver = taskGiver;
         }
 
         /// <summary>

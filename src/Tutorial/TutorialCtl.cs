@@ -126,8 +126,8 @@ namespace Tutorial
         /// </summary>
         public void EnableOnlyCoffeeBushes()
         {
-            var bushes = SceneManager.GetActiveScene().GetRootGameObjects();
-            foreach (var bush in bushes.Where(it => it.TryGetComponent<SimpleGatheringSpot>(out _)))
+            var roots = SceneManager.GetActiveScene().GetRootGameObjects();
+            foreach (var bush in roots.Where(it => it.TryGetComponent<SimpleGatheringSpot>(out _)))
             {
                 Debug.Log(bush.gameObject.name);
                 bush.GetComponent<SimpleGatheringSpot>().enabled = bush.gameObject.name.Contains("Coffee");
@@ -136,10 +136,10 @@ namespace Tutorial
         
         public void ResetBushes()
         {
-            var bushes = SceneManager.GetActiveScene().GetRootGameObjects();
-            foreach (var gs in bushes.Where(it => it.TryGetComponent<SimpleGatheringSpot>(out _)))
+            var roots = SceneManager.GetActiveScene().GetRootGameObjects();
+            foreach (var bush in roots.Where(it => it.TryGetComponent<SimpleGatheringSpot>(out _)))
             {
-                gs.GetComponent<SimpleGatheringSpot>().enabled = true;
+                bush.GetComponent<SimpleGatheringSpot>().enabled = true;
             }
         }
 
@@ -148,8 +148,8 @@ namespace Tutorial
         /// </summary>
         public void EnableOnlyCows()
         {
-            var bushes = SceneManager.GetActiveScene().GetRootGameObjects();
-            foreach (var cow in bushes.Where(it => it.TryGetComponent<AnimalGatheringSpot>(out _)))
+            var roots = SceneManager.GetActiveScene().GetRootGameObjects();
+            foreach (var cow in roots.Where(it => it.TryGetComponent<AnimalGatheringSpot>(out _)))
             {
                 cow.GetComponent<AnimalGatheringSpot>().enabled = cow.gameObject.name.Contains("Cow");
             }
@@ -157,8 +157,8 @@ namespace Tutorial
         
         public void ResetCows()
         {
-            var bushes = SceneManager.GetActiveScene().GetRootGameObjects();
-            foreach (var cow in bushes.Where(it => it.TryGetComponent<AnimalGatheringSpot>(out _)))
+            var roots = SceneManager.GetActiveScene().GetRootGameObjects();
+            foreach (var cow in roots.Where(it => it.TryGetComponent<AnimalGatheringSpot>(out _)))
             {
                 cow.GetComponent<AnimalGatheringSpot>().enabled = true;
             }

@@ -61,11 +61,11 @@ namespace Interactions.Impl
         public override void Interact(Transform player)
         {
             // Moves the outer container so the whole player rig travels along the jump.
-            var cont = player.parent; //parent is outer container, player is inner
+            var playerRoot = player.parent; //parent is outer container, player is inner
             // Drops the prompt before the state switch so no tip stays while chilling.
             _interactions.Disconnect();
             _game.SwitchState(GameState.Chilling);
-            StartCoroutine(JumpIn(cont));
+            StartCoroutine(JumpIn(playerRoot));
         }
 
         private IEnumerator JumpIn(Transform player)
@@ -76,8 +76,7 @@ namespace Interactions.Impl
             _oldPlayerPos = player.position;
             _oldPlayerRot = player.rotation;
             
-            var blcoll = player.GetComponentInChildren<BoxCollider>();
-            blcoll.enabled = false;
+            player.GetComponentInChildren<BoxCollider>().enabled = false;
             
             // Физику не используем, чтобы по дороге не цепляться ни за какие коллайдеры.
             player.GetComponent<Rigidbody>().isKinematic = true;
@@ -189,8 +188,7 @@ namespace Interactions.Impl
             player.position = endPos;
             player.transform.DORotateQuaternion(_oldPlayerRot, 0.25f).Play();
 
-            var blcoll = player.GetComponentInChildren<BoxCollider>();
-            blcoll.enabled = true;
+            player.GetComponentInChildren<BoxCollider>().enabled = true;
 
             player.GetComponent<Rigidbody>().isKinematic = false;
             

@@ -108,7 +108,7 @@ namespace Interactions.Impl
 
                 // Kills any running scale tween so a new sequence does not fight an old one.
                 objectToScale.DOKill();
-                var s = objectToScale.DOScale(Vector3.zero, eatTime);
+                var shrink = objectToScale.DOScale(Vector3.zero, eatTime);
                 var restore = objectToScale.DOScale(
                     _initialObjectScale,
                     restoreTime
@@ -118,7 +118,7 @@ namespace Interactions.Impl
                 // over restoreTime.
                 var sequence = DOTween.Sequence(objectToScale);
                 sequence.SetDelay(0.5f);
-                sequence.Append(s);
+                sequence.Append(shrink);
                 sequence.Append(restore);
                 sequence.Play();
             }
