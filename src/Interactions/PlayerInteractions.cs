@@ -108,8 +108,7 @@ namespace Interactions
                 var tipInstance = Instantiate(tipPrefab, interactable.TipPoint.transform.position, interactable.TipPoint.transform.rotation);
                 
                 //Set specific tip sprite
-                var spr = _miscAssets.sprites.iconInteractKeyboard;
-                tipInstance.transform.GetChild(1).GetComponent<SpriteRenderer>().sprite = spr;
+                tipInstance.transform.GetChild(1).GetComponent<SpriteRenderer>().sprite = _miscAssets.sprites.iconInteractKeyboard;
                 
                 tipInstance.transform.localScale = Vector3.zero;
                 tipInstance.transform.DOScale(Vector3.one, 0.3f).SetEase(Ease.OutBack).Play();

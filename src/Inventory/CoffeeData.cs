@@ -34,12 +34,11 @@ namespace Inventory
             var items = new string[]
                 {
                     recipe.GetItemAt(0), recipe.GetItemAt(1), recipe.GetItemAt(2)
-                }.Where(it => { return it != ""; }).Select(it => GameAssetHolder.Items.Items[it])
+                }.Where(it => it != "").Select(it => GameAssetHolder.Items.Items[it])
                 .ToList();
             Debug.Log("FOUND ITEMS "+string.Join(',', items.Select(it => it.id)));
             // The id is irrelevant here; the temporary object exists only to build the layers.
-            var hiddenCoffeeItem = new ImplCoffeeData("", items);
-            return hiddenCoffeeItem.CraftNewPrefab(origin);
+            return new ImplCoffeeData("", items).CraftNewPrefab(origin);
         }
 
         public void ApplyMaterialsToRenderer(Renderer rd)
@@ -49,10 +48,9 @@ namespace Inventory
             var items = new string[]
                 {
                     recipe.GetItemAt(0), recipe.GetItemAt(1), recipe.GetItemAt(2)
-                }.Where(it => { return it != ""; }).Select(it => GameAssetHolder.Items.Items[it])
+                }.Where(it => it != "").Select(it => GameAssetHolder.Items.Items[it])
                 .ToList();
-            var hiddenCoffeeItem = new ImplCoffeeData("", items);
-            hiddenCoffeeItem.ApplyMaterialsToRenderer(rd);
+            new ImplCoffeeData("", items).ApplyMaterialsToRenderer(rd);
         }
     }
 }

@@ -19,17 +19,12 @@ namespace Misc
 
         private static float Binomial(int n, int i)
         {
-            float num = Factorials[n];
-            float num2 = Factorials[i];
-            float num3 = Factorials[n - i];
-            return num / (num2 * num3);
+            return Factorials[n] / (Factorials[i] * Factorials[n - i]);
         }
 
         private static float Bernstein(int n, int i, float t)
         {
-            float num = Mathf.Pow(t, i);
-            float num2 = Mathf.Pow(1f - t, n - i);
-            return Binomial(n, i) * num * num2;
+            return Binomial(n, i) * Mathf.Pow(t, i) * Mathf.Pow(1f - t, n - i);
         }
 
         /// <summary>
@@ -50,8 +45,8 @@ namespace Misc
             }
 
             // For example, 3 points at t = 0.5 get weights 0.25, 0.5 and 0.25.
-            return controlPoints.Select((Vector3 t1, int i) =>
-                { return Bernstein(n, i, t) * t1; }).Aggregate(default(Vector3), (Vector3 current, Vector3 bn) => current + bn);
+            return controlPoints.Select((point, i) => Bernstein(n, i, t) * point)
+                .Aggregate(Vector3.zero, (sum, term) => sum + term);
         }
     }
 }

@@ -16,9 +16,7 @@ namespace Misc
         /// </summary>
         private void Awake()
         {
-            var r = GetComponentInChildren<Renderer>();
-            MaterialPropertyBlock pb = new();
-            r.SetPropertyBlock(pb);
+            GetComponentInChildren<Renderer>().SetPropertyBlock(new MaterialPropertyBlock());
         }
 
         private void Update()

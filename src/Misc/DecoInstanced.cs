@@ -11,8 +11,7 @@ namespace Misc
         {
             foreach (var r in GetComponentsInChildren<Renderer>())
             {
-                MaterialPropertyBlock pb = new();
-                r.SetPropertyBlock(pb);
+                r.SetPropertyBlock(new MaterialPropertyBlock());
             }
         }
     }

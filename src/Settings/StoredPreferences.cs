@@ -100,7 +100,7 @@ namespace Settings
             using StreamReader stream = File.OpenText(Path.Join(Application.persistentDataPath, "prefs.txt"));
             // Splits on the first '=' only, so values may contain '='. Lines without '=' are
             // dropped.
-            _values = stream.ReadToEnd().Split("\n").Select(it => it.Split('=', 2).ToArray()).Where(it => it.Length == 2).ToDictionary(it => it[0], it => it[1]);
+            _values = stream.ReadToEnd().Split("\n").Select(it => it.Split('=', 2)).Where(it => it.Length == 2).ToDictionary(it => it[0], it => it[1]);
         }
     }
 }

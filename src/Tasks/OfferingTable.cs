@@ -70,8 +70,7 @@ namespace Tasks
 
             if (_inventory.HasCoffee() && (_placedCoffee == null || _placedCoffee.Id == ""))
             {
-                ICoffeeData c = _inventory.GetCoffee();
-                _placedCoffee = c;
+                _placedCoffee = _inventory.GetCoffee();
                 // Placing takes the coffee out of the inventory; reading it first keeps the data
                 // after the slot is emptied.
                 _inventory.VomitItem(-1);
