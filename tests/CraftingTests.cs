@@ -29,8 +29,6 @@ namespace Tests
             GameAssetHolder.Recipes.coffeeRecipes.Add(new CoffeeRecipe
                 { result = result, baseItem = baseItem, additionalItems = additional.ToList(), durationSeconds = 1 });
 
-        // ---- one test per job ----
-
         [Fact]
         public void MixerTicksMixTheHeldItemsAndContinueJumpsOut()
         {
@@ -180,8 +178,6 @@ namespace Tests
             Assert.Equal(new Color(0.85f, 0.83f, 0.78f), layers[2].GetColor(Shader.PropertyToID("_CloudColor")));
             NoErrors();
         }
-
-        // ---- rules the jobs rest on ----
 
         [Fact]
         public void BrewMatchesTagsEmptySlotsEitherOrderAndTheMostSpecificRecipeFirst()
